@@ -1,0 +1,32 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+using Cm = Selnozo.Source.Model.Constants;
+
+namespace Selnozo.Source.Screens
+{
+    /// <summary>
+    /// This holds a caption and its body text, both stored exactly as passed, including null.
+    /// </summary>
+    public class HelpTextParagraph {
+        public string Caption
+        {
+            get;
+            set;
+        }
+
+        public string Text
+        {
+            get;
+            set;
+        }
+
+        public HelpTextParagraph(string caption, string text)
+        {
+            Caption = caption;
+            Text = text;
+        }
+    }
+}
