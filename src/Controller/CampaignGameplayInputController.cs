@@ -23,7 +23,7 @@ namespace Selnozo.Source.Controller
         /// </summary>
         protected override bool CanDropMarble()
         {
-            if (gameplayLogic.AnimationState != GamePlayLogic.Animation.Null)
+            if (gameplayLogic.AnimationState != Animation.None)
             {
                 return false;
             }
@@ -33,7 +33,7 @@ namespace Selnozo.Source.Controller
 
         protected override bool CanMoveMarble()
         {
-            if (gameplayLogic.AnimationState != GamePlayLogic.Animation.Null)
+            if (gameplayLogic.AnimationState != Animation.None)
             {
                 return false;
             }
@@ -43,7 +43,7 @@ namespace Selnozo.Source.Controller
 
         protected override bool CanSwapMarble()
         {
-            if (gameplayLogic.AnimationState != GamePlayLogic.Animation.Null)
+            if (gameplayLogic.AnimationState != Animation.None)
             {
                 return false;
             }

@@ -23,7 +23,7 @@ namespace Selnozo.Source.Controller
 		protected override bool CanDropMarble()
 		{
 			// Any running animation blocks input until the board settles.
-			if ( gameplayLogic.AnimationState != AnimationStateEnum.NONE  )
+			if ( gameplayLogic.AnimationState != Animation.None  )
 			{
 				return false;
 			}
@@ -33,7 +33,7 @@ namespace Selnozo.Source.Controller
 
 		protected override bool CanMoveMarble()
 		{
-			if ( gameplayLogic.AnimationState != AnimationStateEnum.NONE )
+			if ( gameplayLogic.AnimationState != Animation.None )
 			{
 				return false;
 			}
@@ -43,7 +43,7 @@ namespace Selnozo.Source.Controller
 
 		protected override bool CanSwapMarble()
 		{
-			if ( gameplayLogic.AnimationState != AnimationStateEnum.NONE )
+			if ( gameplayLogic.AnimationState != Animation.None )
 			{
 				return false;
 			}

@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Selnozo.Source.Utils;
-using Selnozo.Source.Model.PlayerData;
 
 namespace Selnozo.Source.Screens
 {

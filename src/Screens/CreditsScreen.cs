@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Selnozo.Source.Utils;
-using GameContentLibrary;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using Selnozo.Source.View;

@@ -83,7 +83,7 @@ namespace Selnozo.Source.Screens
         public override void Draw(GameTime gameTime)
         {
             RelativeSpriteBatch spriteBatch = this.ScreenManager.SpriteBatch;
-            RelativeSpriteFont font = ScreenManager.MenuItemFont;
+            SpriteFont font = ScreenManager.MenuItemFont;
 
             // The base message box draws first. The batch after it draws nothing yet.
             base.Draw(gameTime);

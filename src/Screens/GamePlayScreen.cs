@@ -2,9 +2,6 @@
 
 using System;
 
-using GameContentLibrary.GameModels;
-using GameContentLibrary.GameManagers;
-using GameContentLibrary.Utils;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Storage;
@@ -233,7 +230,7 @@ namespace Selnozo.Source.Screens
         /// </summary>
         /// <param name="mode"></param>
         /// <param name="stage"></param>
-        public void NewGame(GameMode mode, int? stage)
+        public void NewGame(GameMode mode, int? stage = null)
         {
             // get the game mode
             gameMode = mode;

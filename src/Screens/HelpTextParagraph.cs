@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
-using Cm = Selnozo.Source.Model.Constants;
 
 namespace Selnozo.Source.Screens
 {

@@ -75,7 +75,7 @@ namespace Selnozo.Source.Screens
                 Sound.Play(SoundEntry.MenuBack); //Play the menubacking sound
                 // In any mode other than Arcade, with a game running, leaving this screen ends the
                 // game and returns to the main menu. Otherwise only this screen closes.
-                if (ScreenManager.GamePlayScreen.GamePlayLogic != null && ScreenManager.GamePlayScreen.GamePlayLogic.GameMode != GameplayMode.Types.Arcade)
+                if (ScreenManager.GamePlayScreen.GamePlayLogic != null && ScreenManager.GamePlayScreen.GamePlayLogic.GameMode != Model.Engine.GameMode.Arcade)
                 {
                     ScreenManager.GamePlayScreen.EndGame();
                     ScreenManager.CloseAllScreens();

@@ -17,7 +17,6 @@ using Selnozo.Source.Model.LevelManager;
 using Selnozo.Source.Screens.NavigationBar;
 using Selnozo.Source.View;
 
-using Cm = Selnozo.Source.Model.Constants;
 using Dx = Selnozo.SelnozoGame;
 
 namespace Selnozo.Source.Screens {
@@ -701,7 +700,7 @@ namespace Selnozo.Source.Screens {
         /// <param name="screen">The GameScreen instance to add.</param>
         /// <param name="controllingPlayer">The PlayerIndex of the player
         /// in control of the screen.</param>
-        public void AddScreen(GameScreen screen, PlayerIndex? controllingPlayer)
+        public void AddScreen(GameScreen screen, PlayerIndex? controllingPlayer = null)
         {
             // The main menu always clears the active controller, even when a player is passed. Any
             // other screen takes over a non-null player and keeps the current one for null, so
@@ -878,7 +877,7 @@ namespace Selnozo.Source.Screens {
             // bits, so 300 draws as 44 and 256 draws fully transparent.
             SpriteBatch.Draw(blankTexture,
                              new Rectangle(0, 0, viewport.Width, viewport.Height),
-                             new Color(0, 0, 0, (byte)alpha));
+                             new Color((byte)0, (byte)0, (byte)0, (byte)alpha));
             SpriteBatch.End();
         }
 

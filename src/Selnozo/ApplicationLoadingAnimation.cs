@@ -10,7 +10,7 @@ using Selnozo.Source.Utils;
 namespace Selnozo
 {
     /// <summary>
-    /// Draws the loading screen on its own thread while the main thread loads content.
+    /// Draws the loading screen on the game's thread when content starts loading.
     /// </summary>
     class ApplicationLoadingAnimation
     {
@@ -59,10 +59,9 @@ namespace Selnozo
             // Restarts the pulse phase on each Start.
             totalTime = 0.0f;
 
-            threadRunning = true;
-
-            animationThread = new Thread(AnimationThread);
-            animationThread.Start();
+            // MonoGame's OpenGL device draws only on the game's own thread, so one frame is drawn
+            // here, before the content loads; threadRunning stays false and Stop does nothing.
+            AnimationThread();
         }
 
         public void Stop()
@@ -81,7 +80,7 @@ namespace Selnozo
 
         private void AnimationThread()
         {
-            while (threadRunning)
+            do
             {
                 double angle = totalTime / 1000.0;
                 // rate lies in 0..2, so the scale pulses between 1.0 and 1.2.
@@ -110,7 +109,7 @@ namespace Selnozo
                 Thread.Sleep(FrameDelay);
 
                 totalTime += FrameDelay;
-            }
+            } while (threadRunning);
         }
 
         #endregion

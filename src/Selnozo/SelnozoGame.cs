@@ -263,7 +263,7 @@ namespace Selnozo
         }
 
         #region nk
-        protected override void OnExiting(Object sender, EventArgs args)
+        protected override void OnExiting(Object sender, ExitingEventArgs args)
         {
             // Save the games state 
             if (!IsTrialMode())

@@ -8,7 +8,6 @@ using Selnozo.Source.Model.Animations;
 using Selnozo.Source.Model.Engine;
 using ProjectMercury;
 using ProjectMercury.Emitters;
-using ProjectMercury.Modifiers;
 using ProjectMercury.Renderers;
 
 namespace Selnozo.Source.View
@@ -442,7 +441,7 @@ namespace Selnozo.Source.View
 			
 			foreach(BoardDestroyAnimationItem item in animation.Items)
 			{
-				if(item.State != SelnozoEngine.AnimationItemState.Hidden)
+				if(item.State != BoardDestroyAnimationItemState.Idle)
 				{
 					sourceRect.X = item.Frame * boardDestroyTexture.Height;
 					vCurrentPosition.X = item.SourceMarble.Position.X + GamePlayRenderer.BoardAnchor.X;

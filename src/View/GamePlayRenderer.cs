@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Selnozo.Source.Model;
 using Selnozo.Source.Model.Animations;
-using Selnozo.Source.Model.Campaign;
 using Selnozo.Source.Model.Engine;
 using ProjectMercury.Renderers;
 using Selnozo.Source.Model.LevelManager;

@@ -123,13 +123,13 @@ namespace Selnozo.Source.View
             Rectangle? source = null;
             switch (marble.Type)
             {
-                case MarbleType.RegularMarble:
+                case MarbleType.Regular:
                     markill = regularMarblesTexture;
                     // Regular marbles share one strip and pick their cell by color rather than by
                     // animation frame.
                     source = new Rectangle(markill.Height * (int)marble.Color, 0, markill.Height, markill.Height);
                     break;
-                case MarbleType.LifeGenerator:
+                case MarbleType.LifeRestore:
                     markill = lifeMarbleTextures[(int)marble.Color]; //texture
                     // The per-color texture is chosen first, and the animation frame then picks
                     // the cell inside it.
@@ -147,7 +147,7 @@ namespace Selnozo.Source.View
                     markill = jokerMarbleTexture;
                     source = new Rectangle(markill.Height * animationFrame, 0, markill.Height, markill.Height);
                     break;
-                case MarbleType.ColorShift:
+                case MarbleType.Blocker:
                     markill = regularMarblesTexture;
                     // ColorShift reuses the regular strip at cell 10, the cell after the ten color
                     // cells (0..9), so that strip needs at least 11 cells.
@@ -165,7 +165,7 @@ namespace Selnozo.Source.View
                     markill = lightningMarbleTexture;
                     source = new Rectangle(markill.Height * animationFrame, 0, markill.Height, markill.Height);
                     break;
-                case MarbleType.Tectonic:
+                case MarbleType.TectonicCharge:
                     markill = tectonicMarbleTexture;
                     source = new Rectangle(markill.Height * animationFrame, 0, markill.Height, markill.Height);
                     break;
@@ -234,7 +234,7 @@ namespace Selnozo.Source.View
             Color c = Color.White;
             switch (marble.Type)
             {
-                case MarbleType.RegularMarble:
+                case MarbleType.Regular:
                     markill = regularFallingMarbleTrailTexture;
                     c = Marble.MarbleColorToColor(marble.Color);
                     break;
@@ -244,7 +244,7 @@ namespace Selnozo.Source.View
                 case MarbleType.Bomb: markill = bombFallingMarbleTrailTexture; break;
                 case MarbleType.Stopper: markill = stopperFallingMarbleTrailTexture; break;
                 case MarbleType.Lightning: markill = lightningFallingMarbleTrailTexture; break;
-                case MarbleType.Tectonic: markill = tectonicFallingMarbleTrailTexture; break;
+                case MarbleType.TectonicCharge: markill = tectonicFallingMarbleTrailTexture; break;
                 case MarbleType.Drill: markill = drillFallingMarbleTrailTexture; break;
                 case MarbleType.BlockerBreaker: markill = blockerBreakerFallingMarbleTrailTexture; break;
                 default: markill = null; break;

@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using Selnozo.Source.Model.Achievements;
 using Selnozo.Source.Model.Engine;
 using Selnozo.Source.View;
-using Selnozo.Source.Model.Blockers;
 
 #endregion
 

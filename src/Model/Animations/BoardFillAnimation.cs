@@ -54,7 +54,7 @@ namespace Selnozo.Source.Model.Animations
             int length = 0;
             // Counts empty cells from row 0 until the first marble; a column with more empty rows
             // starts with a smaller offset.
-            for (int i = 0; i < LogicalGameBoard.Rows; ++i)
+            for (int i = 0; i < GamePlayLogic.Height; ++i)
             {
                 if (gameBoard[column, i] != null)
                     break;
@@ -63,7 +63,7 @@ namespace Selnozo.Source.Model.Animations
 
             // Offset in pixels, 40 per row; with 10 rows and 3 empty ones the marbles start (10 -
             // 3 + 1) * 40 = 320 pixels below their place.
-            currentOffset = (LogicalGameBoard.Rows - length + 1) * 40;
+            currentOffset = (GamePlayLogic.Height - length + 1) * 40;
             this.UpdateAllMarbles();
 
             Sound.Play(SoundEntry.BoardFill);
@@ -90,7 +90,7 @@ namespace Selnozo.Source.Model.Animations
             {
                 // The final step can overshoot past zero, so marbles are snapped to their exact
                 // board positions.
-                for (int x = 0; x < LogicalGameBoard.Rows; ++x)
+                for (int x = 0; x < GamePlayLogic.Height; ++x)
                 {
                     Marble marble = gameBoard[column, x];
                     if (marble != null)
@@ -117,7 +117,7 @@ namespace Selnozo.Source.Model.Animations
         /// </summary>
         private void UpdateAllMarbles()
         {
-            for (int i = 0; i < LogicalGameBoard.Rows; ++i)
+            for (int i = 0; i < GamePlayLogic.Height; ++i)
             {
                 Marble marble = gameBoard[column, i];
                 if (marble != null)
@@ -139,7 +139,7 @@ namespace Selnozo.Source.Model.Animations
     {
         private LogicalGameBoard gameBoard;
 
-        private ColumnFillAnimation[] columnAnimations = new ColumnFillAnimation[LogicalGameBoard.Columns];
+        private ColumnFillAnimation[] columnAnimations = new ColumnFillAnimation[GamePlayLogic.Width];
 
         #region Initialization
         /// <summary>

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
 using Selnozo.Source.Utils;
-using Selnozo.Source.ParticleSystem;
 using Selnozo.Source.View;
 using Selnozo.Source.Model.Engine;
 

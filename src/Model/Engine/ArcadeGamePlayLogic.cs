@@ -83,7 +83,7 @@ namespace Selnozo.Source.Model.Engine
             dangerBar.Update(gameTime);
 
             // drop the next marble
-            if (AnimationState == Animation.Ready && lastAnimationState == Animation.Ready && !this.gameOverCondition)
+            if (AnimationState == Animation.None && lastAnimationState == Animation.None && !this.gameOverCondition)
             {
                 this.DropMarble(gameTime);
             }
@@ -162,7 +162,7 @@ namespace Selnozo.Source.Model.Engine
         /// <returns>Return true if the falling marbles can move to the left.</returns>
         protected override bool CanMoveLeft()
         {
-            if (this.AnimationState != Animation.Ready && this.AnimationState != Animation.Falling)
+            if (this.AnimationState != Animation.None && this.AnimationState != Animation.Falling)
             {
                 return false;
             }
@@ -209,7 +209,7 @@ namespace Selnozo.Source.Model.Engine
         /// <returns>Return true if the falling marbles can move to the right.</returns>
         protected override bool CanMoveRight()
         {
-            if (this.AnimationState != Animation.Ready && this.AnimationState != Animation.Falling)
+            if (this.AnimationState != Animation.None && this.AnimationState != Animation.Falling)
             {
                 return false;
             }
@@ -280,7 +280,7 @@ namespace Selnozo.Source.Model.Engine
         /// <returns>True if the falling marble can drop, false otherwise.</returns>
         protected override bool CanDrop()
         {
-            if (this.AnimationState == Animation.Ready || this.AnimationState == Animation.Falling)
+            if (this.AnimationState == Animation.None || this.AnimationState == Animation.Falling)
             {
                 return true;
             }
@@ -453,7 +453,7 @@ namespace Selnozo.Source.Model.Engine
         /// <param name="gameTime">The game time.</param>
         override protected void DropFallingMarbles(GameTime gameTime)
         {
-            if (this.AnimationState == Animation.Ready)
+            if (this.AnimationState == Animation.None)
             {
                 // check game-over conditions
                 foreach (Marble marble in this.fallingMarbles)

@@ -243,7 +243,7 @@ namespace Selnozo.Source.Model.Engine
             {
                 int x = SelnozoGame.Rand.Next(Board.Width);
                 int y = SelnozoGame.Rand.Next(Board.Height);
-                if (Board[x, y] != null && Board[x, y].Type == MarbleType.Classic)
+                if (Board[x, y] != null && Board[x, y].Type == MarbleType.Regular)
                 {
                     Board[x, y].Type = MarbleType.LifeRestore;
                     life++;

@@ -776,7 +776,7 @@ namespace Selnozo.Source.Model.Engine
             // Only a plain landed pair can build a combo; a landed power-up sets increaseCombo to
             // false. The array is copied before it is cleared, because ProcessMarbles may award a
             // power-up straight into fallingMarbles.
-            if ((this.fallingMarbles[0] != null) && (this.fallingMarbles[0].Type == MarbleType.Default))
+            if ((this.fallingMarbles[0] != null) && (this.fallingMarbles[0].Type == MarbleType.Regular))
             {
                 if (this.fallingMarbles[0] != null)
                     Sound.Play(SoundEntry.LandMarbles, PositionalSounds.MarblePositionToSoundPanPosition(this.fallingMarbles[0]));
@@ -1212,11 +1212,11 @@ namespace Selnozo.Source.Model.Engine
 
             if (this.fallingMarbles[0] == null)
                 destinationMarble = fallingMarbles;
-            else if (this.fallingMarbles[0].Type == MarbleType.Default)
+            else if (this.fallingMarbles[0].Type == MarbleType.Regular)
                 destinationMarble = fallingMarbles;
             else
             {
-                if ((this.nextFallingMarbles[0] != null) && (this.nextFallingMarbles[0].Type != MarbleType.Default))
+                if ((this.nextFallingMarbles[0] != null) && (this.nextFallingMarbles[0].Type != MarbleType.Regular))
                     destinationMarble = fallingMarbles;
                 else
                     destinationMarble = nextFallingMarbles;
@@ -1415,37 +1415,37 @@ namespace Selnozo.Source.Model.Engine
                 if (marble == null)
                     continue;
 
-                if (marble.Type == MarbleType.BombMarble)
+                if (marble.Type == MarbleType.Bomb)
                 {
                     this.ExplodeBomb(marble, gameTime);
                     specialMarbleFound = true;
                 }
-                else if (marble.Type == MarbleType.JokerMarble)
+                else if (marble.Type == MarbleType.Joker)
                 {
                     this.ActivateJoker(marble, gameTime);
                     specialMarbleFound = true;
                 }
-                else if (marble.Type == MarbleType.ColorizerMarble)
+                else if (marble.Type == MarbleType.Colorizer)
                 {
                     this.ActivateColorizer(marble, gameTime);
                     specialMarbleFound = true;
                 }
-                else if (marble.Type == MarbleType.StopperMarble)
+                else if (marble.Type == MarbleType.Stopper)
                 {
                     this.ActivateStopper(marble, gameTime);
                     specialMarbleFound = true;
                 }
-                else if (marble.Type == MarbleType.ColorBombMarble)
+                else if (marble.Type == MarbleType.ColorBomb)
                 {
                     this.ExplodeColorBomb(marble, gameTime);
                     specialMarbleFound = true;
                 }
-                else if (marble.Type == MarbleType.LightningBolt)
+                else if (marble.Type == MarbleType.Lightning)
                 {
                     this.LightningBolt(marble, gameTime);
                     specialMarbleFound = true;
                 }
-                else if (marble.Type == MarbleType.TectonicChage)
+                else if (marble.Type == MarbleType.TectonicCharge)
                 {
                     this.ExplodeTectonicCharge(marble, gameTime);
                     specialMarbleFound = true;
@@ -1650,7 +1650,7 @@ namespace Selnozo.Source.Model.Engine
                     {
                         Board[x, y].Color = colorizerMarble.Color;
                         if (Board[x, y].Type != MarbleType.Locked)
-                            Board[x, y].Type = MarbleType.Default;
+                            Board[x, y].Type = MarbleType.Regular;
                     }
                 }
             }

@@ -5,12 +5,8 @@ using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using Selnozo.Source.Model.Blockers;
-using Selnozo.Source.Model.Levels;
 using Selnozo.Source.Model.Animations;
-using Selnozo.Source.Model.Achievements;
 using Selnozo.Source.Model.LevelManager;
-using Selnozo.Source.Model.CommandProcessors;
 using Selnozo.Source.Utils;
 using Selnozo.Source.Controller;
 

@@ -112,7 +112,7 @@ namespace Selnozo.Source.Model.Engine
 			{
 				// Skips marbles already Selected, so each connected group is added only once, even
 				// when several marbles in marblesToMatch belong to it.
-				if (marble == null || (marble.Type != MarbleType.Regular && marble.Type != MarbleType.Lifter) || marble.Selected)
+				if (marble == null || (marble.Type != MarbleType.Regular && marble.Type != MarbleType.LifeRestore) || marble.Selected)
 				{
 					continue;
 				}
@@ -295,7 +295,7 @@ namespace Selnozo.Source.Model.Engine
 		{
 			// Only Regular and Lifter marbles of the same colour extend a group, and Selected
 			// marbles are never visited twice.
-			if (this[x, y] == null || this[x, y].Selected || (this[x, y].Type != MarbleType.Regular && this[x, y].Type != MarbleType.Lifter) || this[x, y].Color != color)
+			if (this[x, y] == null || this[x, y].Selected || (this[x, y].Type != MarbleType.Regular && this[x, y].Type != MarbleType.LifeRestore) || this[x, y].Color != color)
 			{
 				return;
 			}

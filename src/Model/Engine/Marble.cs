@@ -6,19 +6,6 @@ using Selnozo.Source.Utils;
 
 namespace Selnozo.Source.Model.Engine
 {
-    /// <summary>
-    /// Used internally for keeping track of marbles states
-    /// </summary>
-    public enum Animation
-    {
-        None,
-        Explode,
-        Falling,
-        Swapping,
-        Breaking,
-        Compacting,
-    }
-
     public class Marble
     {
         public const int Width = 40;
@@ -91,7 +78,7 @@ namespace Selnozo.Source.Model.Engine
 
         public Marble()
         {
-            Type = MarbleType.BlueStar;
+            Type = MarbleType.Regular;
             // Next(10) gives 0–9, matching the ten entries in marbleColors, so a
             // constructor-chosen colour is always in range.
             Color = (MarbleColor)SelnozoGame.Rand.Next(10);

@@ -86,7 +86,7 @@ namespace Selnozo.Source.Model.Engine
 
         protected override bool CanMoveLeft()
         {
-            if (AnimationState != Animation.Null)
+            if (AnimationState != Animation.None)
             {
                 return false;
             }
@@ -105,7 +105,7 @@ namespace Selnozo.Source.Model.Engine
 
         protected override bool CanMoveRight()
         {
-            if (AnimationState != Animation.Null)
+            if (AnimationState != Animation.None)
             {
                 return false;
             }
@@ -123,7 +123,7 @@ namespace Selnozo.Source.Model.Engine
 
         protected override bool CanSwapNext()
         {
-            if (AnimationState != Animation.Null)
+            if (AnimationState != Animation.None)
             {
                 return false;
             }
@@ -142,7 +142,7 @@ namespace Selnozo.Source.Model.Engine
 
         protected override bool CanDrop()
         {
-            return (AnimationState == Animation.Null);
+            return (AnimationState == Animation.None);
         }
 
         protected override bool CanAddNextRow(GameTime gameTime)

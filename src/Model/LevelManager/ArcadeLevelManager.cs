@@ -180,7 +180,7 @@ namespace Selnozo.Source.Model.LevelManager
 
 
             // add color if it's a color replacement marble
-            if (powerupMarble.Type == MarbleType.ColorSweep || powerupMarble.Type == MarbleType.ColorBomb)
+            if (powerupMarble.Type == MarbleType.Colorizer || powerupMarble.Type == MarbleType.ColorBomb)
             {
                 // Only ColorSweep and ColorBomb carry a color; other power-ups leave Color at its
                 // default.

@@ -69,7 +69,7 @@ namespace Selnozo.Source.Model.LevelManager
             this.currentCampaignStage = stage.HasValue ? stage.Value : 0;
             this.currentCampaignLevel = 0;
             
-            this.lastAwardedPowerup = MarbleType.Normal;
+            this.lastAwardedPowerup = MarbleType.Regular;
         }
         
         public BoardFillParameters GetBoardFillParameters()
@@ -113,7 +113,7 @@ namespace Selnozo.Source.Model.LevelManager
             }
             else
             {
-                marble.Type = MarbleType.Normal;
+                marble.Type = MarbleType.Regular;
                 marble.Color = GamePlayParametersManager.Parameters.CampaignGamePlayData[this.currentCampaignStage].LevelParameters[this.currentCampaignLevel].AllowedColors[SelnozoGame.Rand.Next(GamePlayParametersManager.Parameters.CampaignGamePlayData[this.currentCampaignStage].LevelParameters[this.currentCampaignLevel].AllowedColors.Length)];
             }
 
@@ -124,12 +124,12 @@ namespace Selnozo.Source.Model.LevelManager
         {
             marble1 = new Marble();
             
-            marble1.Type = MarbleType.Normal;
+            marble1.Type = MarbleType.Regular;
             marble1.Color = GamePlayParametersManager.Parameters.CampaignGamePlayData[this.currentCampaignStage].LevelParameters[this.currentCampaignLevel].AllowedColors[SelnozoGame.Rand.Next(GamePlayParametersManager.Parameters.CampaignGamePlayData[this.currentCampaignStage].LevelParameters[this.currentCampaignLevel].AllowedColors.Length)];
 
             marble2 = new Marble();
 
-            marble2.Type = MarbleType.Normal;
+            marble2.Type = MarbleType.Regular;
             // The second marble copies the first one's colour only once the board is at least as
             // full as the configured threshold. The roll is compared with >=, so a probability of
             // 0 still matches when the roll is 0.
@@ -194,11 +194,11 @@ namespace Selnozo.Source.Model.LevelManager
                 //destroy blockers powerup should be rerolled if there are to few blockers on board
                 //only one powerup for each combo cannot be awareded twice in a row
                 tries++;
-            } while ((pp.ProbabilityParameters.Length > 1) && (awardedMarble.Type == this.lastAwardedPowerup || (numberOfBlockersOnGameBoard < 3 && awardedMarble.Type == MarbleType.PowerupDestroyBlocker && tries < 10)));
+            } while ((pp.ProbabilityParameters.Length > 1) && (awardedMarble.Type == this.lastAwardedPowerup || (numberOfBlockersOnGameBoard < 3 && awardedMarble.Type == MarbleType.BlockerBreaker && tries < 10)));
 
             // Only these two power-up types carry a colour, taken from the level's allowed
             // colours.
-            if (awardedMarble.Type == MarbleType.PowerupCloseMarbles || awardedMarble.Type == MarbleType.PowerupCrossHorizontal)
+            if (awardedMarble.Type == MarbleType.ColorBomb || awardedMarble.Type == MarbleType.Colorizer)
                 awardedMarble.Color = GamePlayParametersManager.Parameters.CampaignGamePlayData[this.currentCampaignStage].LevelParameters[this.currentCampaignLevel].AllowedColors[SelnozoGame.Rand.Next(GamePlayParametersManager.Parameters.CampaignGamePlayData[this.currentCampaignStage].LevelParameters[this.currentCampaignLevel].AllowedColors.Length)];
 
             this.lastAwardedPowerup = awardedMarble.Type;

@@ -47,7 +47,7 @@ namespace Selnozo.Source.Model.LevelManager
         {
             // Resetting to Normal means the first power-up of a game may be any type, since no
             // power-up roll returns Normal unless configured.
-            lastAwardedPowerup = MarbleType.Normal;
+            lastAwardedPowerup = MarbleType.Regular;
         }
         /// <summary>
         /// Gets the board fill parameters.
@@ -76,7 +76,7 @@ namespace Selnozo.Source.Model.LevelManager
             }
             else
             {
-                marble.Type = MarbleType.Normal;
+                marble.Type = MarbleType.Regular;
                 // Only normal marbles receive a colour; blockers keep the default colour.
                 marble.Color = GamePlayParametersManager.Parameters.StrategyGamePlayData.AllowedColors
                     [SelnozoGame.Rand.Next(GamePlayParametersManager.Parameters.StrategyGamePlayData.AllowedColors.Length)];
@@ -93,11 +93,11 @@ namespace Selnozo.Source.Model.LevelManager
         {
             // The first falling marble always takes a uniformly random allowed colour.
             marble1 = new Marble();
-            marble1.Type = MarbleType.Normal;
+            marble1.Type = MarbleType.Regular;
             marble1.Color = GamePlayParametersManager.Parameters.StrategyGamePlayData.AllowedColors
                     [SelnozoGame.Rand.Next(GamePlayParametersManager.Parameters.StrategyGamePlayData.AllowedColors.Length)];
             marble2 = new Marble();
-            marble2.Type = MarbleType.Normal;
+            marble2.Type = MarbleType.Regular;
             // Once the board is at least the configured fill percent, the second marble copies the
             // first's colour with the configured chance. Because the roll is 0..99 and compared
             // with >=, a probability of 30 succeeds on 31 of 100 values, and 0 still succeeds once
@@ -157,11 +157,11 @@ namespace Selnozo.Source.Model.LevelManager
             } while (powerupAwardParameters.ProbabilityParameters.Length > 1 &&
                 (
                     marble.Type == this.lastAwardedPowerup ||
-                    (numberOfBlockersOnGameBoard < 3 && marble.Type == MarbleType.Plus && counter < 10)
+                    (numberOfBlockersOnGameBoard < 3 && marble.Type == MarbleType.BlockerBreaker && counter < 10)
                 ));
             // Only the horizontal and vertical power bars carry a colour; other power-ups keep the
             // default.
-            if (marble.Type == MarbleType.PowerBarH || marble.Type == MarbleType.PowerBarV)
+            if (marble.Type == MarbleType.ColorBomb || marble.Type == MarbleType.Colorizer)
                 marble.Color = GamePlayParametersManager.Parameters.StrategyGamePlayData.AllowedColors
                     [SelnozoGame.Rand.Next(GamePlayParametersManager.Parameters.StrategyGamePlayData.AllowedColors.Length)];
             // The pick is remembered so the next call can avoid repeating it.

@@ -32,10 +32,10 @@ namespace Selnozo.Source.Screens.NavigationBar
         public static void LoadContent() 
         {
             // Load the textures that will be used to draw buttons
-            buttonTextures[(int)ButtonImage.A] = SelnozoGame.Content.Load<Texture2D>("Textures/Screens/NavigationBar/ButtonImageA");
-            buttonTextures[(int)ButtonImage.B] = SelnozoGame.Content.Load<Texture2D>("Textures/Screens/NavigationBar/ButtonImageB");
-            buttonTextures[(int)ButtonImage.X] = SelnozoGame.Content.Load<Texture2D>("Textures/Screens/NavigationBar/ButtonImageX");
-            buttonTextures[(int)ButtonImage.Y] = SelnozoGame.Content.Load<Texture2D>("Textures/Screens/NavigationBar/ButtonImageY");
+            buttonTextures[(int)NavigationBarButtonImage.ImageA] = SelnozoGame.Content.Load<Texture2D>("Textures/Screens/NavigationBar/ButtonImageA");
+            buttonTextures[(int)NavigationBarButtonImage.ImageB] = SelnozoGame.Content.Load<Texture2D>("Textures/Screens/NavigationBar/ButtonImageB");
+            buttonTextures[(int)NavigationBarButtonImage.ImageX] = SelnozoGame.Content.Load<Texture2D>("Textures/Screens/NavigationBar/ButtonImageX");
+            buttonTextures[(int)NavigationBarButtonImage.ImageY] = SelnozoGame.Content.Load<Texture2D>("Textures/Screens/NavigationBar/ButtonImageY");
 
             // Load the textures that will be used to draw the eleemts of the navigation bar
             navigationBarTextFont = SelnozoGame.Content.Load<SpriteFont>("Textures/Fonts/NavigationBarTextFont");

@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
-using Cm = Selnozo.Source.Model.Constants;
 using Dx = Selnozo.SelnozoGame;
 
 namespace Selnozo.Source.Screens.NavigationBar {

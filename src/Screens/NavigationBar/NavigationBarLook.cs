@@ -19,7 +19,7 @@ namespace Selnozo.Source.Screens.NavigationBar
             Buttons = new NavigationBarButton[0];
         }
 
-        public NavigationBarLook(Vector2 anchor, Vector2 buttonTextOffset, NavigationBarButton[] buttons)
+        public NavigationBarLook(Vector2 anchor, Vector2 buttonTextOffset, params NavigationBarButton[] buttons)
         {
             Anchor = anchor;
             ButtonTextOffset = buttonTextOffset;
