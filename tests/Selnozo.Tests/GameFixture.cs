@@ -80,6 +80,19 @@ namespace Selnozo.Tests
         internal void WaitForScreen(GameScreen screen) =>
             this.FramesUntil(() => this.TopScreen() == screen && screen.ScreenState == ScreenState.Active);
 
+        /// <summary>
+        /// Takes the game from the splash screen, with a key, to the main menu.
+        /// </summary>
+        internal void ReachMainMenu()
+        {
+            if (this.TopScreen() == this.Screens.SplashScreen)
+            {
+                this.WaitForScreen(this.Screens.SplashScreen);
+                this.Press(Keys.Enter);
+            }
+            this.WaitForScreen(this.Screens.MainMenuScreen);
+        }
+
         public void Dispose()
         {
             this.work.CompleteAdding();

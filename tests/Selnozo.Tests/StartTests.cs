@@ -20,12 +20,7 @@ namespace Selnozo.Tests
         public void SplashKeyChoosesStorageAndLoadsIntoMainMenuWhoseCancelAsksToExit()
         {
             ScreenManager screens = this.game.Screens;
-            if (this.game.TopScreen() == screens.SplashScreen)
-            {
-                this.game.WaitForScreen(screens.SplashScreen);
-                this.game.Press(Keys.Enter);
-            }
-            this.game.WaitForScreen(screens.MainMenuScreen);
+            this.game.ReachMainMenu();
 
             Assert.NotNull(SelnozoGame.StorageManager.Device);
             var entries = (IList)typeof(MenuScreen).GetProperty("MenuEntries", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screens.MainMenuScreen);
