@@ -139,6 +139,7 @@ namespace Microsoft.Xna.Framework.GamerServices
                 IsSignedInToLive = onlineOnly
             };
             gamer.Privileges.AllowCommunication = GamerPrivilegeSetting.Everyone;
+            gamer.Privileges.AllowPurchaseContent = onlineOnly;
             SignedInGamer.SignIn(gamer);
         }
 

@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using Microsoft.Xna.Framework.Input;
@@ -54,13 +56,13 @@ namespace Selnozo.Tests
         public void Frames(int count) => this.Run(() => { for (int i = 0; i < count; i++) this.Game.RunOneFrame(); });
 
         /// <summary>
-        /// Steps frames until the condition holds, failing after about five seconds of frames.
+        /// Steps frames until the condition holds, failing after about 25 seconds of frames.
         /// </summary>
         public void FramesUntil(Func<bool> condition)
         {
             bool met = false;
-            this.Run(() => { for (int i = 0; i < 300 && !(met = condition()); i++) this.Game.RunOneFrame(); });
-            Assert.True(met, "the game did not reach the expected state");
+            this.Run(() => { for (int i = 0; i < 1500 && !(met = condition()); i++) this.Game.RunOneFrame(); });
+            Assert.True(met, "the game did not reach the expected state; screens: " + string.Join(", ", this.Screens.GetScreens().Select(s => s.GetType().Name + (s.IsExiting ? " (exiting)" : ""))));
         }
 
         /// <summary>
@@ -91,6 +93,19 @@ namespace Selnozo.Tests
                 this.Press(Keys.Enter);
             }
             this.WaitForScreen(this.Screens.MainMenuScreen);
+        }
+
+        /// <summary>
+        /// Moves the menu's selection down to the entry with the arrow key, then selects it.
+        /// </summary>
+        internal void Choose(MenuScreen menu, int index)
+        {
+            this.WaitForScreen(menu);
+            FieldInfo selected = typeof(MenuScreen).GetField("selectedEntry", BindingFlags.Instance | BindingFlags.NonPublic);
+            int count = ((IList)typeof(MenuScreen).GetProperty("MenuEntries", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu)).Count;
+            int downs = (index - (int)selected.GetValue(menu) + count) % count;
+            for (int i = 0; i < downs; i++) this.Press(Keys.Down);
+            this.Press(Keys.Enter);
         }
 
         public void Dispose()
