@@ -4,6 +4,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Selnozo.Source.Model.Awards;
 using Selnozo.Source.Model.Engine;
+using Selnozo.Source.Model.LevelManager;
 using Xunit;
 
 namespace Selnozo.Tests
@@ -23,6 +24,16 @@ namespace Selnozo.Tests
             this.fallingMarbles[0] = marble;
             this.verticalLauncher = true;
         }
+    }
+
+    /// <summary>
+    /// A campaign game whose level a test can move to, and whose broken-marble count it can set.
+    /// </summary>
+    internal class CampaignRun : CampaignGamePlayLogic
+    {
+        public CampaignLevelManager Levels => (CampaignLevelManager)this.levelManager;
+
+        public int BrokenMarbles { set { this.brokenMarbles = value; } }
     }
 
     [Collection("Game")]
@@ -127,6 +138,44 @@ namespace Selnozo.Tests
                     Assert.True(logic.Board.Count(m => m != null) < before);
                 if (type == MarbleType.BlockerBreaker)
                     Assert.Equal(0, logic.Board.GetNumberOfBlockers());
+            });
+        }
+
+        [Fact]
+        public void CampaignLevelsEndIntoTheNextStageAndTheLastLevelWins()
+        {
+            this.game.Run(() =>
+            {
+                var logic = new CampaignRun();
+                var time = new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(20));
+                void Until(Animation state)
+                {
+                    for (int i = 0; i < 3000 && logic.AnimationState != state; i++)
+                    {
+                        if (logic.AnimationState == Animation.StartLevelMessage || logic.AnimationState == Animation.StartGameMessage)
+                            logic.ContinueGameFlow(time);
+                        logic.Update(time);
+                    }
+                    Assert.Equal(state, logic.AnimationState);
+                }
+                logic.NewGame(GameMode.Campaign, 0);
+                Until(Animation.None);
+                while (!logic.Levels.IsLastLevelInThisStage()) logic.Levels.NextLevel();
+                CampaignProgressManager.Initialize();
+
+                logic.BrokenMarbles = logic.Levels.GetMarblesToFinish();
+                Until(Animation.LevelCompleteMessage);
+                logic.ContinueGameFlow(time);
+                Assert.Equal(Animation.StageCompleteMessage, logic.AnimationState);
+                Assert.True(CampaignProgressManager.Progress.IsStageUnlocked(1));
+                logic.ContinueGameFlow(time);
+                Until(Animation.None);
+                Assert.Equal((1, 0), (logic.Levels.Stage, logic.Levels.Level));
+
+                logic.Levels.Reset(11);
+                while (!logic.Levels.IsLastLevelInThisStage()) logic.Levels.NextLevel();
+                logic.BrokenMarbles = logic.Levels.GetMarblesToFinish();
+                Until(Animation.GameWinMessage);
             });
         }
 

@@ -37,6 +37,8 @@ namespace Selnozo.Tests
                 HighScoreManager.HighScores.AddScore(HighScoreTableID.ArcadeTableID, "Saver", 987654, false);
                 CampaignProgressManager.Progress.UnlockStage(7);
                 PersistentGameData.SaveData();
+                Assert.All(new[] { "settings.dat", "highscores.dat", "campaign.dat", "awards.dat" },
+                    file => Assert.True(File.Exists(Path.Combine(this.Container, file)), file));
 
                 HighScoreManager.Initialize();
                 CampaignProgressManager.Initialize();
@@ -51,6 +53,16 @@ namespace Selnozo.Tests
                 Assert.True(CampaignProgressManager.Progress.IsStageUnlocked(0));
                 Assert.False(CampaignProgressManager.Progress.IsStageUnlocked(7));
             });
+        }
+
+        [Fact]
+        public void ALostStorageDeviceIsChosenAgainAndTheDataReloaded()
+        {
+            this.game.ReachMainMenu();
+            this.game.Run(() => Directory.Delete(this.game.StoragePath, true));
+            this.game.FramesUntil(() => this.game.TopScreen() == this.game.Screens.LoadingScreen);
+            Assert.True(SelnozoGame.StorageManager.Device.IsConnected);
+            this.game.WaitForScreen(this.game.Screens.MainMenuScreen);
         }
 
         [Fact]
