@@ -33,9 +33,10 @@ namespace Selnozo.Source.Model.LevelManager
 
     #region Mode parameters
     /// <summary>
-    /// The rules of an Arcade game.
+    /// The rules that every mode reads: how the board is filled, which marbles fall and which
+    /// power-ups combos award.
     /// </summary>
-    public class ArcadeGamePlayData
+    public class GamePlayData
     {
         public BoardFillParameters BoardFillParameters;
         public int BlockerPercent;
@@ -44,6 +45,13 @@ namespace Selnozo.Source.Model.LevelManager
         public int SameColorFallingMarbleProbability;
         public PowerupAwardParameters[] PowerupParameters;
         public int LinkPercent;
+    }
+
+    /// <summary>
+    /// The rules of an Arcade game.
+    /// </summary>
+    public class ArcadeGamePlayData : GamePlayData
+    {
         public int DropsUntilNextRow;
         public int MarblesToCompactForReducingDanger;
         public int MarblesToRemoveForNextMultiplier;
@@ -53,15 +61,8 @@ namespace Selnozo.Source.Model.LevelManager
     /// <summary>
     /// The rules of a Survival (strategy) game.
     /// </summary>
-    public class StrategyGamePlayData
+    public class StrategyGamePlayData : GamePlayData
     {
-        public BoardFillParameters BoardFillParameters;
-        public int BlockerPercent;
-        public MarbleColor[] AllowedColors;
-        public int BoardFillPercentForSameColorFallingMarble;
-        public int SameColorFallingMarbleProbability;
-        public PowerupAwardParameters[] PowerupParameters;
-        public int LinkPercent;
         public int MarblesToRemoveForNextMultiplier;
         public int FastBoardSpeedFactor;
         public int MediumBoardSpeedFactor;
@@ -77,20 +78,13 @@ namespace Selnozo.Source.Model.LevelManager
     /// <summary>
     /// The rules of one campaign level.
     /// </summary>
-    public class CampaignLevelParameters
+    public class CampaignLevelParameters : GamePlayData
     {
-        public BoardFillParameters BoardFillParameters;
-        public int BlockerPercent;
-        public MarbleColor[] AllowedColors;
-        public int BoardFillPercentForSameColorFallingMarble;
-        public int SameColorFallingMarbleProbability;
-        public PowerupAwardParameters[] PowerupParameters;
         public bool PowerupsAllowed;
         public float FastBoardShiftSpeed;
         public float MediumBoardShiftSpeed;
         public float SlowBoardShiftSpeed;
         public int LivesOnLevel;
-        public int LinkPercent;
         public int MarblesToFinish;
         public int LevelScoreMultiplier;
     }
