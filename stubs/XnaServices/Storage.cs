@@ -18,11 +18,19 @@ namespace Microsoft.Xna.Framework.Storage
             this.Result = result;
         }
 
+        private WaitHandle waitHandle;
+
         public object Result { get; private set; }
 
         public object AsyncState { get; private set; }
 
-        public WaitHandle AsyncWaitHandle { get; } = new ManualResetEvent(true);
+        /// <summary>
+        /// Made only when asked for: the game never waits on it, and every save and load makes a result.
+        /// </summary>
+        public WaitHandle AsyncWaitHandle
+        {
+            get { return this.waitHandle ?? (this.waitHandle = new ManualResetEvent(true)); }
+        }
 
         public bool CompletedSynchronously
         {
