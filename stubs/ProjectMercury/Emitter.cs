@@ -2,6 +2,7 @@
 // a small replacement written from this game's callers. It is loaded as content from
 // XNA intermediate XML; the fields without ContentSerializerIgnore are its settings.
 using System;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -9,8 +10,8 @@ using Microsoft.Xna.Framework.Graphics;
 namespace ProjectMercury.Emitters
 {
     /// <summary>
-    /// Releases a burst of particles where it is triggered, then moves, turns, fades and ages
-    /// them until their term ends.
+    /// Releases a burst of particles where it is triggered, on its next update, then moves,
+    /// turns, fades and ages them until their term ends.
     /// </summary>
     public class Emitter
     {
@@ -41,6 +42,9 @@ namespace ProjectMercury.Emitters
         public int ActiveParticlesCount;
 
         private readonly Random random = new Random();
+
+        /// <summary>The positions triggered since the last update.</summary>
+        private readonly List<Vector2> triggers = new List<Vector2>();
         #endregion
 
         public void Initialize()
@@ -59,9 +63,18 @@ namespace ProjectMercury.Emitters
         }
 
         /// <summary>
-        /// Releases ReleaseQuantity particles at the position, as many as the budget leaves room for.
+        /// Records the position; the next Update releases the particles there with the settings
+        /// the emitter has then.
         /// </summary>
         public void Trigger(Vector2 position)
+        {
+            this.triggers.Add(position);
+        }
+
+        /// <summary>
+        /// Releases ReleaseQuantity particles at the position, as many as the budget leaves room for.
+        /// </summary>
+        private void Release(Vector2 position)
         {
             for (int i = 0; i < this.ReleaseQuantity && this.ActiveParticlesCount < this.Budget; i++)
             {
@@ -79,11 +92,18 @@ namespace ProjectMercury.Emitters
         }
 
         /// <summary>
-        /// Ages the live particles by the elapsed seconds; an expired one is swapped with the last
-        /// live one, so the live particles stay packed at the front.
+        /// Releases the particles of each recorded trigger, then ages the live particles by the
+        /// elapsed seconds; an expired one is swapped with the last live one, so the live
+        /// particles stay packed at the front.
         /// </summary>
         public void Update(float totalSeconds, float elapsedSeconds)
         {
+            foreach (Vector2 position in this.triggers)
+            {
+                this.Release(position);
+            }
+            this.triggers.Clear();
+
             int i = 0;
             while (i < this.ActiveParticlesCount)
             {
