@@ -117,6 +117,9 @@ namespace Selnozo.Source.Utils
                     Program.Game.ScreenManager.Awards.LoadAwardProgress(storageContainer);
                 }
                 catch (Exception) { }
+
+                // Disposing closes the container, so the next save can open it again.
+                storageContainer.Dispose();
             }
             catch (Exception)
             {
@@ -167,6 +170,9 @@ namespace Selnozo.Source.Utils
                     GameSettingsManager.SaveGameSettings(storageContainer);
                 }
                 catch (Exception) { }
+
+                // Disposing commits the files and closes the container for the next open.
+                storageContainer.Dispose();
             }
             catch (Exception)
             {

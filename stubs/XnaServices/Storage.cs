@@ -1,6 +1,7 @@
 // Stand-in for XNA's Microsoft.Xna.Framework.Storage, which MonoGame does not have: one storage
 // device that is a folder on disk (the SELNOZO_STORAGE environment variable names it; by
-// default "Selnozo" under the user's local data folder). A container is a sub-folder.
+// default "Selnozo" under the user's local data folder). A container is a sub-folder; as in XNA,
+// only one container is open at a time, until it is disposed.
 using System;
 using System.IO;
 using System.Threading;
@@ -83,6 +84,10 @@ namespace Microsoft.Xna.Framework.Storage
 
         public IAsyncResult BeginOpenContainer(string displayName, AsyncCallback callback, object state)
         {
+            if (StorageContainer.IsOpen)
+            {
+                throw new InvalidOperationException("A container is already open; dispose it first.");
+            }
             string path = Path.Combine(this.rootPath, displayName);
             Directory.CreateDirectory(path);
             IAsyncResult result = new CompletedResult(state, new StorageContainer(path));
@@ -96,13 +101,24 @@ namespace Microsoft.Xna.Framework.Storage
         }
     }
 
-    public sealed class StorageContainer
+    public sealed class StorageContainer : IDisposable
     {
         private readonly string path;
 
         internal StorageContainer(string path)
         {
             this.path = path;
+            IsOpen = true;
+        }
+
+        /// <summary>
+        /// Whether a container is open and not yet disposed.
+        /// </summary>
+        internal static bool IsOpen { get; private set; }
+
+        public void Dispose()
+        {
+            IsOpen = false;
         }
 
         /// <summary>
