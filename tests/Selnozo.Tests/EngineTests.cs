@@ -16,6 +16,8 @@ namespace Selnozo.Tests
     {
         public double RemainingStopTime => this.remainingStopTime;
 
+        public int BrokenMarbles => this.brokenMarbles;
+
         public void Load(Marble marble, int column)
         {
             this.ClearMarbleArray(this.fallingMarbles);
@@ -115,7 +117,8 @@ namespace Selnozo.Tests
                 logic.Board[0, 15].Type = MarbleType.Blocker;
                 logic.Board[3, 14] = M(MarbleColor.Red);
                 logic.Board[4, 14] = M(MarbleColor.Red);
-                int before = logic.Board.Count(m => m != null);
+                int before = logic.Board.Count(m => m != null), brokenBefore = logic.BrokenMarbles, scored = 0;
+                logic.ScoreManager.ScoreAdded += (s, e) => scored++;
 
                 logic.Load(M(MarbleColor.Green, type), 5);
                 logic.DropMarble(time);
@@ -138,6 +141,9 @@ namespace Selnozo.Tests
                     Assert.True(logic.Board.Count(m => m != null) < before);
                 if (type == MarbleType.BlockerBreaker)
                     Assert.Equal(0, logic.Board.GetNumberOfBlockers());
+                // The joker's and the colour bomb's one group is scored and counted once.
+                if (type == MarbleType.Joker || type == MarbleType.ColorBomb)
+                    Assert.Equal((1, before + 1 - logic.Board.Count(m => m != null)), (scored, logic.BrokenMarbles - brokenBefore));
             });
         }
 

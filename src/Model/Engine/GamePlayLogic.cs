@@ -1595,8 +1595,7 @@ namespace Selnozo.Source.Model.Engine
         }
 
         /// <summary>
-        /// When the joker finds matches, the first group is scored here and BreakMarbles scores all
-        /// groups again.
+        /// When the joker finds matches, BreakMarbles scores and breaks every matched group.
         /// </summary>
         private void ActivateJoker(Marble jokerMarble, GameTime gameTime)
         {
@@ -1605,7 +1604,6 @@ namespace Selnozo.Source.Model.Engine
             if (matchedMarbles.Count > 0)
             {
                 Sound.Play(SoundEntry.Joker, PositionalSounds.MarblePositionToSoundPanPosition(jokerMarble));
-                scoreManager.AddBreakingScore(matchedMarbles[0]);
                 this.BreakMarbles(gameTime);
             }
             else
@@ -1706,13 +1704,11 @@ namespace Selnozo.Source.Model.Engine
                         }
 
                         marbles.Add(Board[x, y]);
-                        this.OnMarbleRemoved();
                     }
                 }
             }
 
             Sound.Play(SoundEntry.ColorBomb, PositionalSounds.MarblePositionToSoundPanPosition(colorBombMarble));
-            scoreManager.AddBreakingScore(marbles);
             this.BreakMarbles(gameTime);
         }
 
