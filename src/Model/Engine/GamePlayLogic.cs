@@ -1873,7 +1873,7 @@ namespace Selnozo.Source.Model.Engine
                         // Links are tried to the right first, then downward, then to the left.
                         // Only unlinked neighbours can be used, so each marble ends up in at most
                         // one pair.
-                        if (SelnozoGame.Rand.Next(0, 100) <= this.levelManager.GetLinkPercent())
+                        if (SelnozoGame.Rand.Next(0, 100) < this.levelManager.GetLinkPercent())
                         {
                             if (x + 1 < Width && Board[x + 1, y] != null && Board[x + 1, y].Link == MarbleLink.NoLink)
                             {
@@ -1911,7 +1911,7 @@ namespace Selnozo.Source.Model.Engine
             // create links after all
             for (int x = 0; x < Width - 1; x++)
             {
-                if ((SelnozoGame.Rand.Next(0, 100) <= this.levelManager.GetLinkPercent()) && 
+                if ((SelnozoGame.Rand.Next(0, 100) < this.levelManager.GetLinkPercent()) && 
                     (NextRow[x + 1] != null) && 
                     (NextRow[x + 1].Link == MarbleLink.NoLink))
                 {

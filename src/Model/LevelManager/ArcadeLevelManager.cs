@@ -101,11 +101,11 @@ namespace Selnozo.Source.Model.LevelManager
 
             marble2 = new Marble();
             marble2.Type = MarbleType.Regular;
-            // Marble 2 copies marble 1's color only once the board is at least this full. The >=
-            // check against Next(100) means a probability of p gives p+1 chances in 100. For
-            // example, 0 still matches about 1% of the time.
+            // Marble 2 copies marble 1's color only once the board is at least this full. The >
+            // check against Next(100) means a probability of p gives p chances in 100, and 0
+            // never matches.
             if (GamePlayParametersManager.Parameters.ArcadeGamePlayData.BoardFillPercentForSameColorFallingMarble <= boardFillPercent &&
-                GamePlayParametersManager.Parameters.ArcadeGamePlayData.SameColorFallingMarbleProbability >= SelnozoGame.Rand.Next(100))
+                GamePlayParametersManager.Parameters.ArcadeGamePlayData.SameColorFallingMarbleProbability > SelnozoGame.Rand.Next(100))
             {
                 marble2.Color = marble1.Color;
             }

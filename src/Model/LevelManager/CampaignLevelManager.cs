@@ -131,9 +131,9 @@ namespace Selnozo.Source.Model.LevelManager
 
             marble2.Type = MarbleType.Regular;
             // The second marble copies the first one's colour only once the board is at least as
-            // full as the configured threshold. The roll is compared with >=, so a probability of
-            // 0 still matches when the roll is 0.
-            if (GamePlayParametersManager.Parameters.CampaignGamePlayData[this.currentCampaignStage].LevelParameters[this.currentCampaignLevel].BoardFillPercentForSameColorFallingMarble <= boardFillPercent && GamePlayParametersManager.Parameters.CampaignGamePlayData[this.currentCampaignStage].LevelParameters[this.currentCampaignLevel].SameColorFallingMarbleProbability >= SelnozoGame.Rand.Next(100))
+            // full as the configured threshold. The roll is compared with >, so a probability of
+            // 0 never matches.
+            if (GamePlayParametersManager.Parameters.CampaignGamePlayData[this.currentCampaignStage].LevelParameters[this.currentCampaignLevel].BoardFillPercentForSameColorFallingMarble <= boardFillPercent && GamePlayParametersManager.Parameters.CampaignGamePlayData[this.currentCampaignStage].LevelParameters[this.currentCampaignLevel].SameColorFallingMarbleProbability > SelnozoGame.Rand.Next(100))
             {
                 marble2.Color = marble1.Color;
             }

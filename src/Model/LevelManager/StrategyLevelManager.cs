@@ -100,11 +100,10 @@ namespace Selnozo.Source.Model.LevelManager
             marble2.Type = MarbleType.Regular;
             // Once the board is at least the configured fill percent, the second marble copies the
             // first's colour with the configured chance. Because the roll is 0..99 and compared
-            // with >=, a probability of 30 succeeds on 31 of 100 values, and 0 still succeeds once
-            // in 100.
+            // with >, a probability of 30 succeeds on 30 of 100 values, and 0 never succeeds.
             if (
                 GamePlayParametersManager.Parameters.StrategyGamePlayData.BoardFillPercentForSameColorFallingMarble <= boardFillPercent &&
-                GamePlayParametersManager.Parameters.StrategyGamePlayData.SameColorFallingMarbleProbability >= SelnozoGame.Rand.Next(100)
+                GamePlayParametersManager.Parameters.StrategyGamePlayData.SameColorFallingMarbleProbability > SelnozoGame.Rand.Next(100)
                 )
                 marble2.Color = marble1.Color;
             else
