@@ -36,8 +36,6 @@ namespace Selnozo.Source.Screens
                 "Textures/Screens/SoundsScreen/sound_volume_menu_entry_regular",
                 "Textures/Screens/SoundsScreen/sound_volume_menu_entry_selected");
 
-            // musicVolumeMenuEntry is built and kept in sync in Update, but it is never added to
-            // MenuEntries.
             musicVolumeMenuEntry = new SoundsMenuEntry(
                 "Music Volume",
                 null,
@@ -55,6 +53,7 @@ namespace Selnozo.Source.Screens
 
             // Add entries to the menu.
             MenuEntries.Add(soundVolumeMenuEntry);
+            MenuEntries.Add(musicVolumeMenuEntry);
             // The order of Add calls sets the index order for navigation and the vertical layout.
             MenuEntries.Add(backMenuEntry);
         }

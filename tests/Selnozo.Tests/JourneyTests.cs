@@ -121,6 +121,11 @@ namespace Selnozo.Tests
             this.game.Press(Keys.Left);
             Assert.True(GameSettingsManager.GameSettings.SoundVolume < volume);
             this.game.Press(Keys.Right);
+            float music = GameSettingsManager.GameSettings.MusicVolume;
+            this.game.Press(Keys.Down);
+            this.game.Press(Keys.Left);
+            Assert.True(GameSettingsManager.GameSettings.MusicVolume < music);
+            this.game.Press(Keys.Right);
             this.game.Press(Keys.Escape);
 
             this.game.Choose(screens.OptionsScreen, 2);
