@@ -32,7 +32,7 @@ namespace Selnozo.Source.Model.Animations
         /// <summary>
         /// Maximum scaling.
         /// </summary>
-        private const float MaxScaling = 0.303f;
+        private const float MaxScaling = 1.0f;
         /// <summary>
         /// Alpha inflation time.
         /// </summary>
@@ -214,9 +214,9 @@ namespace Selnozo.Source.Model.Animations
             position.Y += velocity.Y * elapsedTimeInMilliseconds;
             // Updates of scaling
             float elapsedTime = (float)(gameTime.TotalGameTime.TotalMilliseconds - startTime);
-            // Scale grows from 0 to 0.303 in the first 10 ms, then jumps to 1.0 for the middle
-            // phase. DecreaseStartTime equals AnimationTime, so the shrink branch only runs on the
-            // final frame, where the division by zero yields NaN.
+            // Scale grows from 0 to 1.0 in the first 10 ms and holds at 1.0 for the middle phase.
+            // DecreaseStartTime equals AnimationTime, so the shrink branch only runs on the final
+            // frame, where the division by zero yields NaN.
             if (elapsedTime <= CheerMessageAnimation.InflationTime)
             {
                 scale = MathHelper.SmoothStep(CheerMessageAnimation.MinScaling, CheerMessageAnimation.MaxScaling,

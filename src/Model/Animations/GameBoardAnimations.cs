@@ -171,11 +171,11 @@ namespace Selnozo.Source.Model.Animations
 
         void AddAnimation(BoardAnimation animation, GameTime gameTime)
         {
-            // The handler is subscribed before Start, so an animation that stops right away is
-            // still removed.
+            // The handler is subscribed and the animation added before Start, so an animation that
+            // stops right away is still removed.
             animation.Stopped += new System.EventHandler<AnimationStoppedEventArgs>(OnAnimationStopped);
-            animation.Start(gameTime);
             animations.Add(animation);
+            animation.Start(gameTime);
         }
 
         void RemoveAnimation(BoardAnimation animation)

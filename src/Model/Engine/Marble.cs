@@ -182,7 +182,8 @@ namespace Selnozo.Source.Model.Engine
                         else 
                         {
                             compactSpeed += compactAcceleration * (float)time.ElapsedGameTime.TotalMilliseconds;
-                            position2D.Y += compactSpeed * (float)time.ElapsedGameTime.TotalMilliseconds;
+                            // The move stops at the end position, so an overshoot is never drawn.
+                            position2D.Y = Math.Min(position2D.Y + compactSpeed * (float)time.ElapsedGameTime.TotalMilliseconds, compactEndY);
                         }
 
                         break;
