@@ -140,7 +140,7 @@ namespace Selnozo.Source.Screens
 
                 // The score is submitted while the finished game's values are still here. Progress
                 // is then saved, and the saving screen is chained to return to the main menu.
-                if (gameplay.AnimationState == Animation.GameNotActive)
+                if (gameplay != null && gameplay.AnimationState == Animation.GameNotActive)
                 {
                     ScreenManager.SubmitScore(highScoreTableID, gameplay.ScoreManager.Score);
                     ExitScreen();
@@ -155,7 +155,7 @@ namespace Selnozo.Source.Screens
             // the if the player is using some other menu. The controlling player is set to null whenever
             // a menu screen is active since the ControllingPlayer of a menu screen is not the active 
             // player.
-            if (ControllingPlayer != null && GameSettingsManager.GameSettings.VibrateController)
+            if (ControllingPlayer != null && gameplay != null && GameSettingsManager.GameSettings.VibrateController)
             {                
                 // Both motors must exist, because the feedback parameters always carry a left and
                 // a right value.

@@ -223,12 +223,12 @@ namespace Selnozo.Source.Screens
 
             //Draw selected item's background
             Vector2 origin = new Vector2(selectedMenuItemBackgroundTexture.Width / 2, selectedMenuItemBackgroundTexture.Height / 2);
-            // This reads selectedTexture.Height, so a selected entry must be one built with a
-            // selected-state texture that has been loaded. It is only drawn while the screen is
-            // Active.
+            // A texture entry centres the bar on its selected-state texture; a text-only entry,
+            // whose text is centred on position.Y, adds nothing. It is only drawn while the screen
+            // is Active.
             if (isSelected && screen.ScreenState == ScreenState.Active)
             {
-                spriteBatch.Draw(selectedMenuItemBackgroundTexture, currentEntryPosition + new Vector2(SelectedItemBackgroundOffset.X, SelectedItemBackgroundOffset.Y + (selectedTexture.Height / 2)), scale, Color.White, 0, origin);
+                spriteBatch.Draw(selectedMenuItemBackgroundTexture, currentEntryPosition + new Vector2(SelectedItemBackgroundOffset.X, SelectedItemBackgroundOffset.Y + (selectedTexture == null ? 0 : selectedTexture.Height / 2)), scale, Color.White, 0, origin);
             }
             
             //Draw text, centered on the middle of each line, add flash to text when active
