@@ -62,7 +62,7 @@ namespace Selnozo.Source.View
         /// </summary>
         public static AnimatedBackgroundParameters Arcade
         {
-            get { return emptyLook; }
+            get { return arcadeLook; }
         }
 
 

@@ -15,8 +15,8 @@ namespace Selnozo.Source.View
         private double elapsedTime;
 
         /// <summary>
-        /// The number of layers equals the tallest item's Height, so an item with Height h appears
-        /// on layers 0..h.
+        /// The top layer is the tallest item's Height, so an item with Height h appears on layers
+        /// 0..h.
         /// </summary>
         private int maxItemHeight;
 
@@ -91,11 +91,11 @@ namespace Selnozo.Source.View
             spriteBatch.GraphicsDevice.ScissorRectangle = spriteBatch.ViewRect;
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, null, null, ScissorTestRasterizerState);
 
-            // Layers are drawn from 0 upward, so higher layers paint over lower ones. With
-            // maxItemHeight 4, layer 2 gives normalizedLayer 0.5.
-            for (var i = 0; i < maxItemHeight; ++i)
+            // Layers are drawn from 0 up to maxItemHeight, so higher layers paint over lower ones.
+            // With maxItemHeight 4, layer 2 gives normalizedLayer 0.5 and layer 4 gives 1.
+            for (var i = 0; i <= maxItemHeight; ++i)
             {
-                normalizedLayer = (float)i / (float)maxItemHeight;
+                normalizedLayer = (float)i / (float)Math.Max(maxItemHeight, 1);
                 scale = MathHelper.Lerp(parameters.MinimumItemsScale, parameters.MaximumItemsScale, normalizedLayer);
 
                 // MinTint and MaxTint must stay within 0..1 for the byte cast to give 0..255. Tint

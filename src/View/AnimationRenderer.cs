@@ -396,13 +396,14 @@ namespace Selnozo.Source.View
 		private static void DrawCheerMessageAnimation(RelativeSpriteBatch spriteBatch, CheerMessageAnimation animation, Vector2 position)
 		{
 			Vector2 offsetPosition = animation.Position;
-			Vector2 origin = popupScoreFont.MeasureString(animation.Text) / 2.0f;
 			
 			Color finalColor = animation.Color;
 			finalColor.A = animation.Alpha;
 			// Spacing is set on the shared font object and stays set until the next cheer message
 			// changes it.
 			cheerMessageFont.Spacing = animation.FontStepping;
+			// Measured with the font and spacing it is drawn with, so the text stays centred.
+			Vector2 origin = cheerMessageFont.MeasureString(animation.Text) / 2.0f;
 			
 			// This additive pass at a scale 0.01 larger draws a faint glow behind the
 			// alpha-blended pass that follows. The two passes must keep this order.
@@ -449,8 +450,9 @@ namespace Selnozo.Source.View
 					vCurrentPosition.Y = item.SourceMarble.Position.Y + GamePlayRenderer.BoardAnchor.Y + gameplay.BoardShift;
 
 					// Pieces fade linearly from opaque to clear over their own lifetime. With 250
-					// of 1000 time units elapsed, alpha is about 191.
-					color.A = (Byte)(255 - 255 * item.ElapsedTime / item.TotalTime);
+					// of 1000 time units elapsed, every channel is 0.75 of full. The batch blends
+					// premultiplied alpha, so the colour channels fade with alpha.
+					color = Color.White * (float)(1 - item.ElapsedTime / item.TotalTime);
 					spriteBatch.Draw(boardDestroyTexture, vCurrentPosition, sourceRect, color);
 				}
 			}

@@ -1018,7 +1018,8 @@ namespace Selnozo.Source.View
         private void DrawScore(RelativeSpriteBatch spriteBatch, byte transitionAlpha)
         {
             Color color = Color.White;
-            color.A = transitionAlpha;
+            // Premultiplied fade: every channel follows the screen transition.
+            color *= transitionAlpha / 255f;
 
             string scoreText;
             // While the tally animation runs, its running value is shown instead of the final
@@ -1054,13 +1055,13 @@ namespace Selnozo.Source.View
             // Half the measured size is used as the origin, so the score is centred on its offset
             // whatever its length.
             Vector2 origin = scoreFont.MeasureString(scoreText) / 2;
-            spriteBatch.DrawString(scoreFont, scoreText, scoreOffset, Color.White, 0f, origin, 1.0f, SpriteEffects.None, 0f);
+            spriteBatch.DrawString(scoreFont, scoreText, scoreOffset, color, 0f, origin, 1.0f, SpriteEffects.None, 0f);
         }
 
         private void DrawMultiplier(RelativeSpriteBatch spriteBatch, byte transitionAlpha)
         {
             Color color = Color.White;
-            color.A = transitionAlpha;
+            color *= transitionAlpha / 255f;
 
             int multiplier = gameplay.ScoreManager.Multiplier;
             string multiplierText = string.Format("x{0}", multiplier);
@@ -1084,7 +1085,7 @@ namespace Selnozo.Source.View
             }
 
             Vector2 multiplierOrigin = scoreMultiplierFont.MeasureString(multiplierText) / 2;
-            spriteBatch.DrawString(scoreMultiplierFont, multiplierText, multiplierOffset, Color.White, 0f, multiplierOrigin, 1.0f, SpriteEffects.None, 0f);
+            spriteBatch.DrawString(scoreMultiplierFont, multiplierText, multiplierOffset, color, 0f, multiplierOrigin, 1.0f, SpriteEffects.None, 0f);
         }
 
         #endregion
@@ -1092,13 +1093,13 @@ namespace Selnozo.Source.View
         private void DrawLevelIndicator(RelativeSpriteBatch spriteBatch, byte transitionAlpha)
         {
             Color color = Color.White;
-            color.A = transitionAlpha;
+            color *= transitionAlpha / 255f;
 
             CampaignLevelManager lvl = gameplay.LevelManager as CampaignLevelManager;
 
             string text = string.Format("Level {0}", lvl.GetLevelNumber());
-            Vector2 origin = scoreFont.MeasureString(text) / 2;
-            spriteBatch.DrawString(levelIndicatorFont, text, LevelIndicatorOffset, Color.White, 0f, origin, 1.0f, SpriteEffects.None, 0f);
+            Vector2 origin = levelIndicatorFont.MeasureString(text) / 2;
+            spriteBatch.DrawString(levelIndicatorFont, text, LevelIndicatorOffset, color, 0f, origin, 1.0f, SpriteEffects.None, 0f);
         }
         #endregion
 
@@ -1107,13 +1108,13 @@ namespace Selnozo.Source.View
         private void DrawSurvivedRowsIndicator(RelativeSpriteBatch spriteBatch, byte transitionAlpha)
         {
             Color color = Color.White;
-            color.A = transitionAlpha;
+            color *= transitionAlpha / 255f;
 
             StrategyGamePlayLogic gameplay = this.gameplay as StrategyGamePlayLogic;
 
             string text = string.Format("{0}", gameplay.RowsSurvived);
-            Vector2 origin = scoreFont.MeasureString(text) / 2;
-            spriteBatch.DrawString(survivedRowsFont, text, SurvivedRowsOffset, Color.White, 0f, origin, 1.0f, SpriteEffects.None, 0f);
+            Vector2 origin = survivedRowsFont.MeasureString(text) / 2;
+            spriteBatch.DrawString(survivedRowsFont, text, SurvivedRowsOffset, color, 0f, origin, 1.0f, SpriteEffects.None, 0f);
         }
 
         #endregion

@@ -247,7 +247,8 @@ namespace Selnozo.Source.View
                 case MarbleType.TectonicCharge: markill = tectonicFallingMarbleTrailTexture; break;
                 case MarbleType.Drill: markill = drillFallingMarbleTrailTexture; break;
                 case MarbleType.BlockerBreaker: markill = blockerBreakerFallingMarbleTrailTexture; break;
-                default: markill = null; break;
+                // Other types have no trail.
+                default: return;
             }
             Color c2 = c;
             Vector2 pos;
@@ -258,9 +259,8 @@ namespace Selnozo.Source.View
             // and drives the amplitude and scale curves.
             for (float i = 0; i < FallingMarbleTrailLen; i++)
             {
-                // Both SmoothStep bounds are FallingMarbleTrailLen, so the result is always 20.
-                // Every copy is therefore scaled by 20 / 255, about 0.078 of c.
-                c2 = c * (MathHelper.SmoothStep(FallingMarbleTrailLen,FallingMarbleTrailLen, ((float)i / (float)FallingMarbleTrailLen)) / 255.0f);
+                // The copies fade from 20 / 255 of c at the marble to 1 / 255 at the far end.
+                c2 = c * (MathHelper.SmoothStep(MinFallingMarbleTrailAlpha, MaxFallingMarbleTrailAlpha, ((float)i / (float)FallingMarbleTrailLen)) / 255.0f);
                 pos = position;
                 // This moves every copy right by FallingMarbleTrailLen (20 units) before the sway
                 // is added.
@@ -268,8 +268,8 @@ namespace Selnozo.Source.View
                 // The sway amplitude eases from 10 at the marble down toward 5 at the far end.
                 float sin = MathHelper.SmoothStep(MaxFallingMarbleTrailAmplitude, MinFallingMarbleTrailAmplitude, ((float)i / (float)FallingMarbleTrailLen));
                 // The time is taken modulo pi and multiplied by i, so the phase repeats every pi
-                // milliseconds and copies farther up swing at higher frequency.
-                pos.X += sin * (float)Math.Sin((gameTime.TotalGameTime.TotalMilliseconds % 3.1415927f) * i);
+                // seconds and copies farther up swing at higher frequency.
+                pos.X += sin * (float)Math.Sin((gameTime.TotalGameTime.TotalSeconds % 3.1415927f) * i);
                 pos.Y -= FallingMarbleTrailGap*  i;
                 // The scale eases from 1 at the marble down toward 0.3, so the trail tapers as it
                 // rises.

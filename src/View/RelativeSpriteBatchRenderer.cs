@@ -86,7 +86,7 @@ namespace Selnozo.Source.View
 				//Calculate scale
 				float scale = particle.Scale / emitter.ParticleTexture.Width;
 				//Draw particle
-				Batch.Draw(emitter.ParticleTexture, particle.Position + offset, rect, new Color(particle.Colour), particle.Rotation, origin, scale, SpriteEffects.None, 0.0f);
+				Batch.Draw(emitter.ParticleTexture, Vector2.Transform(particle.Position, transform) + offset, rect, new Color(particle.Colour), particle.Rotation, origin, scale, SpriteEffects.None, 0.0f);
 			}
 			//End batch
 			Batch.End();

@@ -302,7 +302,9 @@ namespace Selnozo.Source.View
                     droplets[i].MaxScale = SelnozoGame.RandomBetween(MinDropletScale, MaxDropletScale);
                 }
 
-                droplets[i].Scale = droplets[i].MaxScale;
+                // The scale swings between 0 and MaxScale at ScaleSpeed radians per millisecond;
+                // adding i keeps droplets from pulsing in step.
+                droplets[i].Scale = droplets[i].MaxScale * (float)Math.Abs(Math.Sin(i + elapsedTime * droplets[i].ScaleSpeed));
                 // Rotation is 0.0002–0.0004 radians per millisecond, scaled by the frame time.
                 droplets[i].Rotation += droplets[i].RotationSpeed * (float)(gameTime.ElapsedGameTime.TotalMilliseconds);
             }
