@@ -83,8 +83,10 @@ namespace Selnozo.Source.Utils
 
         public override void Draw(GameTime gameTime)
         {
-            // Frames are counted in Draw, so the rate is drawn frames, not updates.
-            frameCounter++;
+            // Frames are counted in Draw, so the rate is drawn frames, not updates. Like the time,
+            // they are not counted while the Guide is open.
+            if (!Guide.IsVisible)
+                frameCounter++;
 
             RelativeSpriteBatch spriteBatch = SelnozoGame.SpriteBatch;
             spriteBatch.Begin();
