@@ -1017,9 +1017,8 @@ namespace Selnozo.Source.View
 
         private void DrawScore(RelativeSpriteBatch spriteBatch, byte transitionAlpha)
         {
-            Color color = Color.White;
             // Premultiplied fade: every channel follows the screen transition.
-            color *= transitionAlpha / 255f;
+            Color color = Color.White * (transitionAlpha / 255f);
 
             string scoreText;
             // While the tally animation runs, its running value is shown instead of the final
@@ -1060,8 +1059,7 @@ namespace Selnozo.Source.View
 
         private void DrawMultiplier(RelativeSpriteBatch spriteBatch, byte transitionAlpha)
         {
-            Color color = Color.White;
-            color *= transitionAlpha / 255f;
+            Color color = Color.White * (transitionAlpha / 255f);
 
             int multiplier = gameplay.ScoreManager.Multiplier;
             string multiplierText = string.Format("x{0}", multiplier);
@@ -1092,8 +1090,7 @@ namespace Selnozo.Source.View
 
         private void DrawLevelIndicator(RelativeSpriteBatch spriteBatch, byte transitionAlpha)
         {
-            Color color = Color.White;
-            color *= transitionAlpha / 255f;
+            Color color = Color.White * (transitionAlpha / 255f);
 
             CampaignLevelManager lvl = gameplay.LevelManager as CampaignLevelManager;
 
@@ -1107,8 +1104,7 @@ namespace Selnozo.Source.View
 
         private void DrawSurvivedRowsIndicator(RelativeSpriteBatch spriteBatch, byte transitionAlpha)
         {
-            Color color = Color.White;
-            color *= transitionAlpha / 255f;
+            Color color = Color.White * (transitionAlpha / 255f);
 
             StrategyGamePlayLogic gameplay = this.gameplay as StrategyGamePlayLogic;
 
